@@ -24,7 +24,7 @@ namespace BBtool
                 Console.WriteLine("a.文件文件内容大写转换为小写");
                 Console.WriteLine("b.补全文本文件换行符");
                 Console.WriteLine("c.文件反字节");
-                Console.WriteLine("文件2Byte转4byte");
+                Console.WriteLine("d.文件2Byte转4byte");
                 Console.ReadKey(true);
                 return 0;
             }

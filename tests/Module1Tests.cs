@@ -78,6 +78,7 @@ namespace BBtool.Tests
         {
             Assert.Equal(0, Run(out string output));
             Assert.Contains("用法:BBtool FileName1 FileName2 x", output);
+            Assert.Contains("d.文件2Byte转4byte", output);
         }
 
         [Fact]
