@@ -42,8 +42,7 @@ namespace BBtool
             Console.WriteLine("转换中...");
             modeIndex = 2L;
             index = Information.UBound(cmdArgs, 1);
-            // Mode matching is case-sensitive; an unknown mode does nothing yet still reports
-            // success and returns 1.
+            // Mode matching is case-sensitive; an unknown mode is an argument error and returns 0.
             if (Operators.CompareString(cmdArgs[(int) modeIndex], "a", false) == 0)
             {
                 ChangeBigToSmall(cmdArgs[0], cmdArgs[1]);
@@ -65,6 +64,11 @@ namespace BBtool
                         if (Operators.CompareString(cmdArgs[(int) modeIndex], "d", false) == 0)
                         {
                             File2BTo4B(cmdArgs[0], cmdArgs[1]);
+                        }
+                        else
+                        {
+                            Console.WriteLine("参数错误!");
+                            return 0;
                         }
                     }
                 }
@@ -128,7 +132,7 @@ namespace BBtool
                 sTemp1 = sTemp1 + "\r\n" + sLine1[(int)index];
                 index += 1L;
             }
-            File.WriteAllText(FileName2, sTemp1);
+            File.WriteAllBytes(FileName2, System.Text.Encoding.Default.GetBytes(sTemp1));
         }
 
         public static void ChangeTurnByte(string FileName1, string FileName2)
@@ -138,10 +142,12 @@ namespace BBtool
             BinaryWriter bw;
             long i;
 
-            FileStream fs1 = new FileStream(FileName1, FileMode.Open);
+            byte[] source = File.ReadAllBytes(FileName1);
+            MemoryStream fs1 = new MemoryStream();
+            fs1.Write(source, 0, source.Length);
             br = new BinaryReader(fs1);
-            // Pads the source file itself with zero bytes to a multiple of 4, so the input file is
-            // modified on disk before anything is read.
+            // Pads an in-memory copy of the source with zero bytes to a multiple of 4; the source
+            // file itself is left as it is.
             while(fs1.Length % 4 !=0)
             {
                 fs1.Position = fs1.Length;

@@ -59,11 +59,11 @@ namespace BBtool.Tests
         }
 
         [Fact]
-        public void ModeCReversesEachWordOfThePaddedSource()
+        public void ModeCReversesEachWordAndLeavesTheSource()
         {
             byte[] result = Convert(new byte[] { 0x11, 0x22, 0x33, 0x44, 0xAA, 0xBB, 0xCC, 0xDD, 0x01, 0x02 }, "c");
             Assert.Equal(new byte[] { 0x44, 0x33, 0x22, 0x11, 0xDD, 0xCC, 0xBB, 0xAA, 0x00, 0x00, 0x02, 0x01 }, result);
-            Assert.Equal(12, new FileInfo(Path.Combine(dir, "in")).Length);
+            Assert.Equal(10, new FileInfo(Path.Combine(dir, "in")).Length);
         }
 
         [Fact]
