@@ -12,7 +12,6 @@ namespace BBtool
         public static int Main(string[] cmdArgs)
         {
             long modeIndex;
-            long index = 0L;
             
             Console.WriteLine("BBtool v1.0");
             Console.WriteLine("by墨石");
@@ -41,7 +40,6 @@ namespace BBtool
             }
             Console.WriteLine("转换中...");
             modeIndex = 2L;
-            index = Information.UBound(cmdArgs, 1);
             // Mode matching is case-sensitive; an unknown mode is an argument error and returns 0.
             if (Operators.CompareString(cmdArgs[(int) modeIndex], "a", false) == 0)
             {
