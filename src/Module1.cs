@@ -94,12 +94,8 @@ namespace BBtool
                 FilePointer = bytedata;
                 FileSystem.FilePut(2, FilePointer, -1);
             }
-            int[] FieldIndex = new int[1];
-            FieldIndex[0] = 1;
-            FileSystem.FileClose(FieldIndex);
-            FieldIndex = new int[1];
-            FieldIndex[0] = 2;
-            FileSystem.FileClose(FieldIndex);
+            FileSystem.FileClose(1);
+            FileSystem.FileClose(2);
         }
 
         public static void ChangeBigToSmall(string FileName1, string FileName2)
