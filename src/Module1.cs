@@ -77,8 +77,8 @@ namespace BBtool
 
         public static void File2BTo4B(string Filename1, string Filename2)
         {
-            int FilePointer = 0;
-            short bytedata = 0;
+            int intData = 0;
+            short shortData = 0;
 
             FileSystem.FileOpen(1, Filename1, OpenMode.Binary, OpenAccess.Read, OpenShare.Default, -1);
             // Deletes any existing output first, because binary-mode writes would otherwise leave
@@ -90,9 +90,9 @@ namespace BBtool
             {
                 // Reads a 2-byte signed value; assigning it to an int sign-extends it, so 0xFFFF
                 // is written as 0xFFFFFFFF.
-                FileSystem.FileGet(1, ref bytedata, -1);
-                FilePointer = bytedata;
-                FileSystem.FilePut(2, FilePointer, -1);
+                FileSystem.FileGet(1, ref shortData, -1);
+                intData = shortData;
+                FileSystem.FilePut(2, intData, -1);
             }
             FileSystem.FileClose(1);
             FileSystem.FileClose(2);
