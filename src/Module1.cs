@@ -111,7 +111,6 @@ namespace BBtool
         {
             string sTemp1;
             long index = 1;
-            sTemp1 = "";
 
             string[] sLine1;
             long num;
@@ -153,12 +152,11 @@ namespace BBtool
 
             fs1.Position = 0;
             i = 0;
-            MaxLength = fs1.Length;
             // Reads whole 4-byte words only; after padding this consumes the entire file.
             while (fs1.Position <= MaxLength - 4)
             {
                 lData[(int)i] = br.ReadInt32();
-                lData[(int)i] = SetData((int)lData[(int)i]);
+                lData[(int)i] = SetData(lData[(int)i]);
                 i += 1L;
             }
             fs1.Close();
